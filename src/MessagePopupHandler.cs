@@ -1,0 +1,211 @@
+using UnityEngine;
+
+public enum CLICK_INFO
+{
+    /// <summary>
+    /// Order matters: MessagePopup sets these values and the caller's close callback reads them.
+    /// </summary>
+    CLOSE, POSITIVE, NEGATIVE
+}
+
+public class MessagePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
+{
+    public GameObject btnReward;
+    public GameObject[] buttons;
+    public tk2dTextMesh txtLeft;
+    public tk2dTextMesh txtRight;
+    public SpriteRenderer constellationSprite;
+    public SpriteRenderer constellationSprite2;
+    public GameObject[] contents;
+    public Camera cam;
+    public Transform curtain;
+    public tk2dTextMesh txtTitle;
+
+
+    // popup params
+    PopupParam popupParam;
+
+    // Implement IPopupWnd-----------------------------------------------
+    public void OnEnterPopup(System.Object param)
+    {
+        this.popupParam = (PopupParam)param;
+        // The popup type's numeric value picks both the content panel and the button set, so the
+        // enum order must match the contents array.
+        ActiveContents((int)this.popupParam.type);
+    }
+
+
+    void ActiveContents (int idx)
+    {
+        for (int i = 0; i < contents.Length; i++)
+        {
+            if (idx == i) {
+                contents[i].SetActive(true);
+            } else {
+                contents[i].SetActive(false);
+            }
+        }
+        // Hidden by default and shown only for the package lock content.
+        btnReward.SetActive(false);
+        if (idx == 0)
+        {
+            ShowButton(2);
+            txtTitle.text = "Free Coin";
+            txtLeft.text = "No";
+            txtRight.text = "Yes";
+        }
+        else if (idx == 1)
+        {
+            ShowButton(2);
+            txtTitle.text = "Lock";
+            txtLeft.text = string.Empty;
+            btnReward.SetActive(true);
+            txtRight.text = "Buy";
+            // Needs PackageSceneHandler.Instance and a valid packIdx in the param.
+            constellationSprite.sprite = PackageSceneHandler.Instance.constellationSprs[popupParam.packIdx];
+        }
+        else if (idx == 2)
+        {
+            // The pack name is lowercased to form the achievement key, so names in packlist must
+            // match the achievement ids.
+            string packName = PackageSceneHandler.packNames[popupParam.packIdx].ToLower ();
+            PriveLio.SocialInfoReporter.ReportProgress(
+                100,
+                PriveLio.Context.SocialPlatformBase.GetSocialKey("com.privelio.ap.oneline.achievement." + packName+ "_clear"),
+                null);
+            constellationSprite2.sprite = PackageSceneHandler.Instance.constellationSprs[popupParam.packIdx];
+            ShowButton(1);
+            txtTitle.text = "Goodjob";
+            txtLeft.text = string.Empty;
+            txtRight.text = string.Empty;
+        }
+        else if(idx == 3)
+        {
+            ShowButton(2);
+            txtTitle.text = "Having Fun";
+            txtLeft.text = "Not really";
+            txtRight.text = "Love it";
+        }
+        else if (idx == 4)
+        {
+            ShowButton(2);
+            txtTitle.text = "Rate us";
+            txtLeft.text = "No Thanks";
+            txtRight.text = "Sure";
+        }
+        else if (idx == 5)
+        {
+            ShowButton(2);
+            txtTitle.text = "Send us your feedback";
+            txtLeft.text = "No Thanks";
+            txtRight.text = "Send";
+        }
+        else if (idx == 6)
+        {
+            ShowButton(2);
+            txtTitle.text = "Time Attack Unlock";
+            txtLeft.text = "Later";
+            txtRight.text = "Watch Ads";
+        }
+    }
+
+    /// <summary>
+    /// 2 shows the left and right buttons; any other value shows only the centre button.
+    /// </summary>
+    void ShowButton(int cnt)
+    {
+        if (cnt == 2)
+        {
+            buttons[0].SetActive(true);
+            buttons[1].SetActive(true);
+            buttons[2].SetActive(false);
+        }
+        else
+        {
+            buttons[0].SetActive(false);
+            buttons[1].SetActive(false);
+            buttons[2].SetActive(true);
+        }
+    }
+
+    public void OnLeavePopup()
+    {
+    }
+    public void DoDataExchange()
+    {
+
+    }
+    // Input handling-------------------------------
+    void OnEscape()
+    {
+        // Hardware back counts as a plain close, never as a choice.
+        popupParam.clickInfo = CLICK_INFO.CLOSE;
+        Scene.ClosePopup("MessagePopup", popupParam);
+    }
+
+    void OnClick(tk2dUIItem item)
+    {
+        Director.LoadWavFile("click");
+        string itemName = item.gameObject.name;
+        if (itemName == "btnLeft")
+        {
+            popupParam.clickInfo = CLICK_INFO.NEGATIVE;
+            Scene.ClosePopup("MessagePopup", popupParam);
+            return;
+        }
+        if (itemName == "btnRight")
+        {
+            popupParam.clickInfo = CLICK_INFO.POSITIVE;
+            Scene.ClosePopup("MessagePopup", popupParam);
+            return;
+        }
+
+        if (itemName == "btnClose" || itemName == "btnCenter") 
+        {
+            popupParam.clickInfo = CLICK_INFO.CLOSE;
+            Scene.ClosePopup("MessagePopup", popupParam);
+            return;
+        }
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
+
+public enum POPUP_TYPE
+{
+    /// <summary>
+    /// PACK_LOCK and TIME_ATTACK_LOCK map to contents indices 6 and 7, but ActiveContents titles
+    /// index 6 as Time Attack, so the two are out of step.
+    /// </summary>
+    DEFAULT, PACKAGE_LOCK, PACK_CLEAR, RATE_US, FOR_ONLY_YOU, LOOKS_FAMILIAR, PACK_LOCK, TIME_ATTACK_LOCK
+}
+
+/// <summary>
+/// Passed into MessagePopup and handed back on close, so callers read clickInfo from the same
+/// object.
+/// </summary>
+public class PopupParam
+{
+    public POPUP_TYPE type;
+    public CLICK_INFO clickInfo;
+    public string packName;
+    public int packIdx;
+
+    public PopupParam(POPUP_TYPE _type)
+    {
+        type = _type;
+    }
+
+    public PopupParam ()
+    {
+    }
+}
