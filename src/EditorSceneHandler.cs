@@ -16,7 +16,7 @@ public class EditorSceneHandler : MonoBehaviour , IGameScene, IHandlerBase
     public TextMesh txtDotAdd;
     public TextMesh txtDotRemove;
 
-    public static bool editorMode = true;    
+    public static bool editorMode = false;    
     public static bool dotEditor = false;
     public static bool demoPlay = false;
 

@@ -220,9 +220,9 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         if (nearPack == -1)
         {
             nearPack = PackageSceneHandler.packNames.Length - 1;
-            // If every pack is full, the last pack is used. The read here uses the key "mostrun"
-            // with nearPack as its default value, and the result is capped at level index 29.
-            nearLevel = PlayerPrefs.GetInt("mostrun", nearPack);
+            // If every pack is full, the last pack is used, and the result is capped at level
+            // index 29.
+            nearLevel = PlayerPrefs.GetInt("mostrun" + nearPack);
             if (nearLevel >= 30) nearLevel = 29;
             if (mostrun != 0)
                 InvalidateShadow();

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum CLICK_INFO
-{
-    /// <summary>
-    /// Order matters: MessagePopup sets these values and the caller's close callback reads them.
-    /// </summary>
-    CLOSE, POSITIVE, NEGATIVE
-}
-
 public class MessagePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 {
     public GameObject btnReward;
@@ -182,11 +174,7 @@ public class MessagePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
 public enum POPUP_TYPE
 {
-    /// <summary>
-    /// PACK_LOCK and TIME_ATTACK_LOCK map to contents indices 6 and 7, but ActiveContents titles
-    /// index 6 as Time Attack, so the two are out of step.
-    /// </summary>
-    DEFAULT, PACKAGE_LOCK, PACK_CLEAR, RATE_US, FOR_ONLY_YOU, LOOKS_FAMILIAR, PACK_LOCK, TIME_ATTACK_LOCK
+    REWARD, PACKAGE_LOCK, PACK_CLEAR, RATE_US, FOR_ONLY_YOU, LOOKS_FAMILIAR, TIME_ATTACK_LOCK, PACK_LOCK
 }
 
 /// <summary>

@@ -120,7 +120,7 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 		btnStartPointObj.SetActive( false );
 		requestReward = false;
 		// Level numbers are 1-based; levelIdx 1 reads levels[0].
-		if( DataContainer<Root>.Data.packs[PackageSceneHandler.selectPackageIdx].levels[board.levelIdx-1].record.perfect == true ){
+		if( DataContainer<Root>.Data.packs[board.packIdx].levels[board.levelIdx-1].record.perfect == true ){
 			perfectObj.SetActive(true);
 		} else {
 			perfectObj.SetActive(false);
@@ -309,8 +309,8 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 
 		// perfect is set and saved only if no undo or hint was used since the last load.
 		if (nonUseItem) {
-			DataContainer<Root>.Data.packs [PackageSceneHandler.selectPackageIdx].levels [level - 1].record.perfect = true;
-			DataContainer<Root>.Data.packs [PackageSceneHandler.selectPackageIdx].levels [level - 1].SaveContext ();
+			DataContainer<Root>.Data.packs [board.packIdx].levels [level - 1].record.perfect = true;
+			DataContainer<Root>.Data.packs [board.packIdx].levels [level - 1].SaveContext ();
 		}
 		uiTopTr.gameObject.SetActive (false);
 		uiBottomTr.gameObject.SetActive (false);
@@ -326,7 +326,7 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 	}
 
 	/// <summary>
-	/// With no filelist asset, thirty names are made, "level0" to "level29".
+	/// With no filelist asset, thirty names are made, "level1" to "level30".
 	/// </summary>
 	public static string[] GetFileList (string path)
 	{
@@ -334,7 +334,7 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 		if (res == null) {
 			string[] names = new string[30];
 			for (int i = 1; i < 31; i++) {
-				names[i-1] = "level" + (i-1);
+				names[i-1] = "level" + i;
 			}
 			return names;
 		} else {

@@ -25,6 +25,11 @@ public enum DIRECTION
 	RANDOM
 }
 
+public enum TTAP { TAP, DRAG }
+public enum TNOTI { ON, OFF }
+public enum TBGM { ON, OFF }
+public enum TEFFECT { ON, OFF }
+
 public delegate void Callback();
 public delegate void Callback<T>(T arg1);
 public delegate void Callback<T,U>(T arg1,U arg2);
