@@ -129,7 +129,7 @@ public class Board : MonoBehaviour
 		return go;
 	}
 
-	Vector3 Position(int cell)
+	public Vector3 Position(int cell)
 	{
 		return new Vector3((cell % sizex - (sizex - 1) / 2f) * step, ((sizey - 1) / 2f - cell / sizex) * step, 0);
 	}
@@ -382,10 +382,9 @@ public class Board : MonoBehaviour
 		}
 		else
 		{
-			Scene.ChangeTo("PackageScene");
 			PopupParam param = new PopupParam(POPUP_TYPE.PACK_CLEAR);
 			param.packIdx = pack;
-			Scene.ShowPopup("MessagePopup", param);
+			Scene.ShowPopup("MessagePopup", param, (object result) => Scene.ChangeTo("PackageScene"));
 		}
 	}
 

@@ -57,6 +57,7 @@ public class Scene : MonoBehaviour
 		if (!loaded.ContainsKey(name))
 		{
 			loaded[name] = Instantiate(Resources.Load(name)) as GameObject;
+			loaded[name].SetActive(false);
 		}
 		return loaded[name];
 	}

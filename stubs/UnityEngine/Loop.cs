@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static string pendingLevel;
 
 		/// <summary>Every object of the scene, the host's view of it.</summary>
-		public static IEnumerable<GameObject> Objects { get { return objects.Where(o => o.activeInHierarchy); } }
+		public static IEnumerable<GameObject> Objects { get { return objects; } }
 
 		public static void Step()
 		{
