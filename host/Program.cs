@@ -203,7 +203,7 @@ public static class Program
 			case "show": Show(); return;
 			default: Console.WriteLine("unknown command: " + cmd[0]); return;
 		}
-		Frames(1f);
+		Frames(0.5f);
 	}
 
 	/// <summary>Touches the screen corner and lets go, as a press does, then presses the button:
