@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 /// <summary>Runs the game through the host in a folder of its own, with the repo's levels (or a
 /// test's own), PlayerPrefs as given, and the commands typed on stdin; gives what it printed.</summary>
@@ -38,6 +39,15 @@ public class Game
 	{
 		File.WriteAllText(Path.Combine(Dir, "Assets", "Resources", path + ".txt"), json);
 	}
+
+	/// <summary>The draw command along the last hint path shown, which draws the level.</summary>
+	public static string Solve(string output)
+	{
+		string hint = output.Split('\n').Last(l => l.StartsWith("  hint: ")).Substring(8).Trim();
+		return "draw " + Regex.Replace(hint, @"\(\d\)|flag@", "");
+	}
+
+	public static string Today { get { return DateTime.Now.ToString("MM/dd"); } }
 
 	public string Prefs { get { return File.ReadAllText(Path.Combine(Dir, "PlayerPrefs.json")); } }
 
