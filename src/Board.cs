@@ -281,8 +281,8 @@ public class Board : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Down on a dot starts the stroke, or goes on with it from its end; with Tap set, a tap on a
-	/// dot joined to the end draws that line.
+	/// Down on a dot starts the stroke while no line is filled, or goes on with it from its end;
+	/// with Tap set, a tap on a dot joined to the end draws that line.
 	/// </summary>
 	public void OnDownButton(Vector3 screen)
 	{
@@ -294,12 +294,8 @@ public class Board : MonoBehaviour
 		}
 		if (d == null || clearCondition)
 			return;
-		if (lastDot != null && d != lastDot)
-		{
-			if (Director.Tap)
-				Move(d);
+		if (lastDot != null && d != lastDot && (Director.Tap && Move(d) || filledLines.Count > 0))
 			return;
-		}
 		lastDot = selectDot = d;
 		onHover = true;
 	}
