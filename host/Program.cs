@@ -19,10 +19,8 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Register();
-		Application.LoadLevelAsync("Empty");
+		Application.LoadLevelAsync(args.Contains("EditorScene") ? "EditorScene" : "Empty");
 		Frames(1f);
-		if (args.Contains("EditorScene"))
-			Scene.ChangeTo("EditorScene");
 		string front = Front();
 		Console.WriteLine("[screen] " + front);
 		string line;
@@ -43,15 +41,13 @@ public static class Program
 		string[] names = handlers.Select(t => t.Name.Replace("SceneHandler", "Scene").Replace("PopupHandler", "Popup")).ToArray();
 		for (int i = 0; i < handlers.Length; i++)
 			Fill(Prefab(names[i]).AddComponent(handlers[i]), 0);
-		// The Play scene holds the Director and every screen and popup, each awake and hidden.
-		Application.levels["Play"] = () =>
+		// The Play scene holds the Director and every screen and popup, each awake and hidden. The
+		// editor's scene holds the same with the Director switched off, and shows the editor.
+		Application.levels["Play"] = () => Play(names, true);
+		Application.levels["EditorScene"] = () =>
 		{
-			GameObject go = new GameObject("Director");
-			go.SetActive(false);
-			Fill(go.AddComponent<Director>(), 0);
-			go.SetActive(true);
-			foreach (string name in names)
-				Scene.Get(name);
+			Play(names, false);
+			Scene.ChangeTo("EditorScene");
 		};
 		PackageSceneHandler packs = ((GameObject)Resources.Load("PackageScene")).GetComponent<PackageSceneHandler>();
 		packs.constellationSprs = PackageSceneHandler.packNames.Select(n => new Sprite { name = n }).ToArray();
@@ -60,6 +56,18 @@ public static class Program
 		Widget<LevelWidget>(Prefab("obj/LevelSlot"), "btn");
 		Prefab("obj/GainCoin").AddComponent<tk2dTextMesh>().gameObject.AddComponent<GainCoin>();
 		Prefab("obj/StarParticle").AddComponent<ParticleControl>();
+	}
+
+	static void Play(string[] screens, bool start)
+	{
+		GameObject go = new GameObject("Director");
+		go.SetActive(false);
+		Director director = go.AddComponent<Director>();
+		Fill(director, 0);
+		director.enabled = start;
+		go.SetActive(true);
+		foreach (string name in screens)
+			Scene.Get(name);
 	}
 
 	static GameObject Prefab(string path)

@@ -533,6 +533,7 @@ public class Board : MonoBehaviour
 		foreach (Line l in lines)
 			l.colorName = null;
 		Show(JsonReader.Deserialize<Level>(GetLevelStr()));
+		EditorSceneHandler.Instance.TrySaveExternal();
 	}
 
 	/// <summary>

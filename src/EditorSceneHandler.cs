@@ -205,8 +205,8 @@ public class EditorSceneHandler : MonoBehaviour , IGameScene, IHandlerBase
         string name = item.gameObject.name;
 
         // Color buttons are named "...Color|<spriteName>"; the text after the pipe is used as both
-        // the sprite and the color name. A name without a pipe throws.
-        if (name.Contains("Color"))
+        // the sprite and the color name.
+        if (name.Contains("Color|"))
         {
             string color = name.Split('|')[1];
             SetEditorColor(color);
