@@ -40,7 +40,12 @@ public static class Program
 		Type[] handlers = { typeof(IntroSceneHandler), typeof(PackageSceneHandler), typeof(LevelSceneHandler), typeof(PlaySceneHandler), typeof(EditorSceneHandler), typeof(PausePopupHandler), typeof(StorePopupHandler), typeof(MessagePopupHandler), typeof(SettingsPopupHandler), typeof(ClearPopupHandler), typeof(DailyRewardPopupHandler) };
 		string[] names = handlers.Select(t => t.Name.Replace("SceneHandler", "Scene").Replace("PopupHandler", "Popup")).ToArray();
 		for (int i = 0; i < handlers.Length; i++)
-			Fill(Prefab(names[i]).AddComponent(handlers[i]), 0);
+		{
+			Component h = Prefab(names[i]).AddComponent(handlers[i]);
+			if (h is PackageSceneHandler)
+				Packs((PackageSceneHandler)h);
+			Fill(h, 0);
+		}
 		// The Play scene holds the Director and every screen and popup, each awake and hidden. The
 		// editor's scene holds the same with the Director switched off, and shows the editor.
 		Application.levels["Play"] = () => Play(names, true);
@@ -49,13 +54,17 @@ public static class Program
 			Play(names, false);
 			Scene.ChangeTo("EditorScene");
 		};
-		PackageSceneHandler packs = ((GameObject)Resources.Load("PackageScene")).GetComponent<PackageSceneHandler>();
-		packs.constellationSprs = PackageSceneHandler.packNames.Select(n => new Sprite { name = n }).ToArray();
-		packs.packages = PackageSceneHandler.packNames.Select(n => Widget<PackageWidget>(Child("PackageWidget", packs.transform), "btn")).ToList();
-		packs.timeAttackWidget = Widget<PackageWidget>(Child("TimeAttackWidget", packs.transform), "BtnTimeAttack");
 		Widget<LevelWidget>(Prefab("obj/LevelSlot"), "btn");
 		Prefab("obj/GainCoin").AddComponent<tk2dTextMesh>().gameObject.AddComponent<GainCoin>();
 		Prefab("obj/StarParticle").AddComponent<ParticleControl>();
+	}
+
+	/// <summary>One widget a pack, and the Time Attack widget.</summary>
+	static void Packs(PackageSceneHandler packs)
+	{
+		packs.constellationSprs = PackageSceneHandler.packNames.Select(n => new Sprite { name = n }).ToArray();
+		packs.packages = PackageSceneHandler.packNames.Select(n => Widget<PackageWidget>(Child("PackageWidget", packs.transform), "btn")).ToList();
+		packs.timeAttackWidget = Widget<PackageWidget>(Child("TimeAttackWidget", packs.transform), "BtnTimeAttack");
 	}
 
 	static void Play(string[] screens, bool start)
@@ -138,10 +147,7 @@ public static class Program
 	static void Frames(float seconds)
 	{
 		for (float t = 0; t < seconds; t += Loop.DeltaTime)
-		{
-			Loop.Step();
-			Input.Clear();
-		}
+			Frame();
 	}
 
 	static void Frame()

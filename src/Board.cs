@@ -149,7 +149,7 @@ public class Board : MonoBehaviour
 	void DrawLine(Line l)
 	{
 		GameObject go = Child("line", transform, Vector3.zero);
-		Vector3 to = Position(cells[l.to]);
+		Vector3 to = transform.position + Position(cells[l.to]);
 		RopeControl back = Rope(go.transform, l.from);
 		if (l.attr == ATTRIBUTE.DUAL)
 			back.SetRopeDual();
@@ -158,7 +158,7 @@ public class Board : MonoBehaviour
 		l.rope.dualRope = Rope(go.transform, l.from);
 		if (l.attr == ATTRIBUTE.ONE_WAY)
 		{
-			l.arrow = Child("arrow", go.transform, (Position(cells[l.from]) + to) / 2);
+			l.arrow = Child("arrow", go.transform, (Position(cells[l.from]) + Position(cells[l.to])) / 2);
 			l.arrow.AddComponent<SpriteRenderer>();
 		}
 	}

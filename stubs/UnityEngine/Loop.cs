@@ -46,7 +46,6 @@ namespace UnityEngine
 				Remove(d.Item1);
 			}
 			Time.time += DeltaTime;
-			Time.frameCount++;
 			if (pendingLevel != null) LoadLevel();
 		}
 

@@ -36,7 +36,6 @@ namespace UnityEngine
 			Loop.objects.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 
 		public bool activeInHierarchy

@@ -11,7 +11,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time;
-		public static int frameCount;
 		public static float deltaTime { get { return Loop.DeltaTime; } }
 		public static float realtimeSinceStartup { get { return time; } }
 	}
