@@ -290,6 +290,8 @@ public static class Program
 			foreach (GameObject go in Descendants(root).Where(g => g.activeInHierarchy && g.name.StartsWith("GainCoin")))
 				Console.WriteLine("  floating: " + Describe(go.GetComponent<tk2dTextMesh>()));
 		}
+		if (Loop.Objects.Any(o => o.activeInHierarchy && o.name == "StarParticle"))
+			Console.WriteLine("star particle");
 		Board b = FrontBoard();
 		if (b == null)
 			return;

@@ -39,7 +39,7 @@ public class PopupTests
 		string o = g.Run("click btnShop; show; click btnFree|reward; show; click btnBuy|adfree; click btnRestore; show");
 		Assert.Contains("rewardFreeHintObj=on", o);
 		Assert.Contains("coins: 9\nIntroScene:", o);
-		Assert.Contains("floating: \"+9\"", o);
+		Assert.Contains("floating: \"+9\"\nstar particle", o);
 		Assert.Contains("[Billing] purchase of adfree: not paid", o);
 		Assert.Contains("[Billing] restore: nothing was bought", o);
 		Assert.Contains("btnAdfree=on\n  txtCoin=\"9\"\n  rewardFreeHintObj=off", o);
