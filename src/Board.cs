@@ -483,7 +483,12 @@ public class Board : MonoBehaviour
 		Edit();
 		Line l = lines.Find(e => e.from == lastDot.idx && e.to == d.idx || e.from == d.idx && e.to == lastDot.idx);
 		if (l == null)
-			lines.Add(new Line { from = lastDot.idx, to = d.idx, colorName = EditorSceneHandler.Instance.editorColor });
+		{
+			l = new Line { from = lastDot.idx, to = d.idx, colorName = EditorSceneHandler.Instance.editorColor };
+			lines.Add(l);
+			DrawLine(l);
+			l.rope.Draw(d.transform.position, EditorSceneHandler.Instance.GetEditorRGBColor);
+		}
 		else if (l.attr == ATTRIBUTE.NORMAL)
 			l.attr = ATTRIBUTE.DUAL;
 		else if (l.attr == ATTRIBUTE.DUAL)
