@@ -56,7 +56,7 @@ namespace UnityEngine
 	/// <summary>Values are written through to a JSON file, so they last from one start to the next.</summary>
 	public static class PlayerPrefs
 	{
-		public static string file = "PlayerPrefs.json";
+		const string file = "PlayerPrefs.json";
 		static Dictionary<string, object> values;
 
 		static Dictionary<string, object> Values
@@ -79,7 +79,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static string root = "Assets/Resources";
+		const string root = "Assets/Resources";
 		static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
 		/// <summary>Host side: a prefab kept out of the scene until it is instantiated.</summary>
