@@ -517,8 +517,16 @@ public class Board : MonoBehaviour
 		if (!edited)
 			return;
 		edited = false;
-		Show(JsonReader.Deserialize<Level>(GetLevelStr()));
+		Refresh();
 		EditorSceneHandler.Instance.TrySaveExternal();
+	}
+
+	/// <summary>
+	/// Lays the board out again from its edited dots and lines.
+	/// </summary>
+	void Refresh()
+	{
+		Show(JsonReader.Deserialize<Level>(GetLevelStr()));
 	}
 
 	public void ResetOneWays()
@@ -528,7 +536,7 @@ public class Board : MonoBehaviour
 			if (l.attr == ATTRIBUTE.ONE_WAY)
 				l.attr = ATTRIBUTE.NORMAL;
 		}
-		Show(JsonReader.Deserialize<Level>(GetLevelStr()));
+		Refresh();
 	}
 
 	public void ResetColor()
@@ -537,7 +545,7 @@ public class Board : MonoBehaviour
 		edited = false;
 		foreach (Line l in lines)
 			l.colorName = null;
-		Show(JsonReader.Deserialize<Level>(GetLevelStr()));
+		Refresh();
 		EditorSceneHandler.Instance.TrySaveExternal();
 	}
 

@@ -49,6 +49,13 @@ public class Game
 
 	public static string Today { get { return DateTime.Now.ToString("MM/dd"); } }
 
+	/// <summary>PlayerPrefs with these values and the daily reward taken today, so a start opens the
+	/// bare title screen.</summary>
+	public static string Title(string values)
+	{
+		return "{\"prevRecieveDate\":\"" + Today + "\"," + values + "}";
+	}
+
 	public string Prefs { get { return File.ReadAllText(Path.Combine(Dir, "PlayerPrefs.json")); } }
 
 	public string Run(string commands, string args = "", string region = "")

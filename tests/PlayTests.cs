@@ -12,11 +12,6 @@ public class PlayTests
 		return g;
 	}
 
-	static string Title(string values)
-	{
-		return "{\"prevRecieveDate\":\"" + Game.Today + "\"," + values + "}";
-	}
-
 	[Fact]
 	public void ClearingALevelSavesProgressAndGoesOnToTheNext()
 	{
@@ -53,7 +48,7 @@ public class PlayTests
 	[Fact]
 	public void ProgressIsKeptOnlyWhenHigher()
 	{
-		Game g = RulesGame(Title("\"mostrun0\":5"));
+		Game g = RulesGame(Game.Title("\"mostrun0\":5"));
 		string o = g.Run("click btnPackages; click 1; click 1; draw 0 1 2 1 3; show");
 		Assert.Contains("newClearObj=off", o);
 		Assert.Contains("\"mostrun0\":5", g.Prefs);
@@ -69,7 +64,7 @@ public class PlayTests
 	[Fact]
 	public void HintCostsThreeCoinsAndShowsThePathElseAVideoGivesThree()
 	{
-		string o = new Game(Title("\"mostrun0\":1,\"Wallet.coin\":5")).Run("click btnStart; show; click btnHint; show; wait 3; show; click btnHint; show; click btnRight; wait 1; show");
+		string o = new Game(Game.Title("\"mostrun0\":1,\"Wallet.coin\":5")).Run("click btnStart; show; click btnHint; show; wait 3; show; click btnHint; show; click btnRight; wait 1; show");
 		Assert.Contains("hint: 0(1) 1(2) 2(3) 3", o);
 		Assert.Contains("[Analytics] LESS3COIN Aires_02", o);
 		Assert.Contains("coins: 2", o);
@@ -83,7 +78,7 @@ public class PlayTests
 	[Fact]
 	public void StartPointVideoFlagsTheFirstHintPoint()
 	{
-		string o = new Game(Title("\"mostrun0\":1")).Run("click btnStart; click btnStartPoint; show");
+		string o = new Game(Game.Title("\"mostrun0\":1")).Run("click btnStart; click btnStartPoint; show");
 		Assert.Contains("hint: flag@0(1) 1(2)", o);
 	}
 
@@ -93,14 +88,14 @@ public class PlayTests
 	[InlineData(5, "The line with the arrow")]
 	public void TutorialsRunOnLevelOneOfPacksOneThreeAndFive(int pack, string text)
 	{
-		string o = new Game(Title("\"mostrun0\":30,\"mostrun1\":30,\"mostrun2\":30,\"mostrun3\":30")).Run("click btnPackages; click " + pack + "; click 1; show");
+		string o = new Game(Game.Title("\"mostrun0\":30,\"mostrun1\":30,\"mostrun2\":30,\"mostrun3\":30")).Run("click btnPackages; click " + pack + "; click 1; show");
 		Assert.Contains("tutoObj=on\n  txtTutorial=\"" + text, o);
 	}
 
 	[Fact]
 	public void TimeAttackPlaysRandomLevelsCountingTheStages()
 	{
-		Game g = new Game(Title("\"mostrun0\":30"), true);
+		Game g = new Game(Game.Title("\"mostrun0\":30"), true);
 		for (int p = 1; p <= 5; p++)
 			for (int l = 1; l <= 30; l++)
 				g.Level("pack" + p + "/level" + l, Rules);
@@ -114,7 +109,7 @@ public class PlayTests
 	[Fact]
 	public void AfterLevelThirtyThePackClearPopupLeadsToThePackScreenWithTheNextPackOpen()
 	{
-		Game g = new Game(Title("\"mostrun0\":29"));
+		Game g = new Game(Game.Title("\"mostrun0\":29"));
 		string o = g.Run("click btnStart; show");
 		o = g.Run("click btnStart; " + Game.Solve(o) + "; click btnOk; show; click btnCenter; show");
 		Assert.Contains("txtTitle=\"Goodjob\"", o);

@@ -4,7 +4,7 @@ public class PopupTests
 {
 	static Game AtTitle(string values = "\"mostrun0\":1")
 	{
-		return new Game("{\"prevRecieveDate\":\"" + Game.Today + "\"," + values + "}");
+		return new Game(Game.Title(values));
 	}
 
 	[Fact]

@@ -2,15 +2,10 @@ using Xunit;
 
 public class ScreenTests
 {
-	static string Prefs(string values)
-	{
-		return "{\"prevRecieveDate\":\"" + Game.Today + "\"," + values + "}";
-	}
-
 	[Fact]
 	public void TitleContinuesWhereProgressStandsAndOpensItsScreens()
 	{
-		string o = new Game(Prefs("\"mostrun0\":30,\"mostrun1\":4")).Run("show; click btnAchievement; click btnLeaderboard; click btnContact; click btnSetting; back; click btnShop; back; click btnPackages; back; click btnStart; show");
+		string o = new Game(Game.Title("\"mostrun0\":30,\"mostrun1\":4")).Run("show; click btnAchievement; click btnLeaderboard; click btnContact; click btnSetting; back; click btnShop; back; click btnPackages; back; click btnStart; show");
 		Assert.Contains("txtRedirect=\"Taurus 5\"", o);
 		Assert.Contains("[Social] achievements shown", o);
 		Assert.Contains("[Social] leaderboard shown", o);
@@ -26,13 +21,13 @@ public class ScreenTests
 	[InlineData("\"mostrun0\":30,\"mostrun1\":30,\"mostrun2\":30,\"mostrun3\":30,\"mostrun4\":30", "Leo 30")]
 	public void ContinueLabelFollowsTheFirstUnfinishedPack(string progress, string label)
 	{
-		Assert.Contains("txtRedirect=\"" + label + "\"", new Game(Prefs(progress)).Run("show"));
+		Assert.Contains("txtRedirect=\"" + label + "\"", new Game(Game.Title(progress)).Run("show"));
 	}
 
 	[Fact]
 	public void LockedPackStaysLockedWhenBuyingIsNotPaidAndPlaysLevelOneAsADemo()
 	{
-		Game g = new Game(Prefs("\"mostrun0\":12"));
+		Game g = new Game(Game.Title("\"mostrun0\":12"));
 		string o = g.Run("click btnPackages; show; click 2; show; click btnRight; show; click 2; click btnLeft; show; back; click btnLeave");
 		Assert.Contains("txtInfo=\"( 12 / 30 )\"", o);
 		Assert.Contains("packages[2] timeAttack=False btnSprite=on:sprites1 sprMedal=off sprCurtain=on txtTitle=\"Taurus Pack\" txtInfo=\"( 0 / 30 )\"", o);
@@ -49,7 +44,7 @@ public class ScreenTests
 		string perfect = "";
 		for (int i = 1; i <= 30; i++)
 			perfect += "\"perfect0_" + i + "\":1,";
-		string o = new Game(Prefs(perfect + "\"mostrun0\":30,\"mostrun1\":29,\"Wallet.cancer\":1")).Run("click btnPackages; show");
+		string o = new Game(Game.Title(perfect + "\"mostrun0\":30,\"mostrun1\":29,\"Wallet.cancer\":1")).Run("click btnPackages; show");
 		Assert.Contains("packages[1] timeAttack=False btnSprite=on:sprites0 sprMedal=off sprCurtain=off txtTitle=\"Aries Pack\" txtInfo=\"( 30 / 30 )\" constellationSpr=on:Aires imgStarObj=on", o);
 		Assert.Contains("sprCurtain=off txtTitle=\"Taurus Pack\" txtInfo=\"( 29 / 30 )\" constellationSpr=on:Taurus imgStarObj=off", o);
 		Assert.Contains("sprCurtain=on txtTitle=\"Gemini Pack\"", o);
@@ -60,7 +55,7 @@ public class ScreenTests
 	[Fact]
 	public void TimeAttackOpensByVideoAndPageDotsFollowTheScroll()
 	{
-		Game g = new Game(Prefs("\"mostrun0\":3"));
+		Game g = new Game(Game.Title("\"mostrun0\":3"));
 		string o = g.Run("click btnPackages; show; scroll 0.5; show; click BtnTimeAttack; show; click btnRight; show");
 		Assert.Contains("pages=white,grey", o);
 		Assert.Contains("pages=grey,white", o);
@@ -73,7 +68,7 @@ public class ScreenTests
 	[Fact]
 	public void KeyZFillsTheFirstThreePacksAndBackGoesToTheTitle()
 	{
-		Game g = new Game(Prefs("\"mostrun0\":3"));
+		Game g = new Game(Game.Title("\"mostrun0\":3"));
 		string o = g.Run("click btnPackages; key z; back");
 		Assert.EndsWith("[screen] IntroScene", o.Replace("[Alarm] reminder notification registered", "").Trim());
 		Assert.Contains("\"mostrun0\":30,", g.Prefs);
@@ -83,7 +78,7 @@ public class ScreenTests
 	[Fact]
 	public void LevelScreenOpensClearedLevelsAndTheNextWithStarsAndCoinMarkers()
 	{
-		string o = new Game(Prefs("\"mostrun0\":9,\"perfect0_3\":1")).Run("click btnPackages; click 1; show; click 11; click 10; show; back; click btnLeave; back");
+		string o = new Game(Game.Title("\"mostrun0\":9,\"perfect0_3\":1")).Run("click btnPackages; click 1; show; click 11; click 10; show; back; click btnLeave; back");
 		Assert.Contains("levelWidgets[3] imgStarObj=on coinObj=off txtLevel=\"3\" maskLevelSlotObj=off", o);
 		Assert.Contains("levelWidgets[10] imgStarObj=off coinObj=on txtLevel=\"10\" maskLevelSlotObj=off xObj=off cons=off backBoardSpr=on:sprite1", o);
 		Assert.Contains("levelWidgets[11] imgStarObj=off coinObj=off txtLevel=\"\" maskLevelSlotObj=on", o);
