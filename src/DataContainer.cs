@@ -53,12 +53,13 @@ namespace Data
 
 		public bool AllPerfectClear()
 		{
-			return levels.All(l => l.record.perfect);
+			return levels.Take(LevelSceneHandler.LEVEL_COUNT).All(l => l.record.perfect);
 		}
 	}
 
 	/// <summary>
-	/// One pack for each name in packlist, LevelSceneHandler.LEVEL_COUNT levels each.
+	/// One pack for each name in packlist, with a record for each of the 100 levels the editor can
+	/// address; the game plays the first LevelSceneHandler.LEVEL_COUNT.
 	/// </summary>
 	public class Root
 	{
@@ -70,8 +71,8 @@ namespace Data
 			for (int p = 0; p < packs.Length; p++)
 			{
 				packs[p] = new PackContext();
-				packs[p].levels = new LevelContext[LevelSceneHandler.LEVEL_COUNT];
-				for (int l = 0; l < LevelSceneHandler.LEVEL_COUNT; l++)
+				packs[p].levels = new LevelContext[100];
+				for (int l = 0; l < 100; l++)
 					packs[p].levels[l] = new LevelContext("perfect" + p + "_" + (l + 1));
 			}
 		}

@@ -115,12 +115,14 @@ public class EditorSceneHandler : MonoBehaviour , IGameScene, IHandlerBase
     }
     
     /// <summary>
-    /// Forces editor mode and fills Board.pack1 with the names "level1".."level100", which makes
-    /// 100 the largest level the editor can address.
+    /// Forces editor mode, passes the back key on as the Director does in the game, and fills
+    /// Board.pack1 with the names "level1".."level100", which makes 100 the largest level the
+    /// editor can address.
     /// </summary>
     public void OnEnterScene(object param)
     {
         editorMode = true;
+        Scene.EnableAndroidEscapeEvent = true;
         // The first instance entered stays the static Instance; later ones do not replace it.
         if (Instance == null)
         {

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class EditorTests
@@ -31,10 +32,12 @@ public class EditorTests
 		Assert.Contains("line 4: 4-3 NORMAL red filled 0/1", o);
 		Assert.Contains("score 5: 5 dots, 5 lines, 0 dual, 0 one-way", o);
 		Assert.Contains("\"dots\":[6,4,7,3,2],\"attr\":[0,0,0,0,0],\"x\":[0,1,2,3,4],\"y\":[1,2,3,0,3],\"viaColors2\":[{\"fromx\":2,\"fromy\":0,\"tox\":0,\"toy\":1,\"colorName\":\"red\"}]", File2(g));
-		o = g.Run("click btnDotAdd; tap 2,2; click btnDotAdd; show; click btnUndo; click btnDotRemove; tap 0; click btnDotRemove; click btnDotEditor; draw 0 2,2; show; click btnPlay; show; click btnPause", "EditorScene");
+		g.Level("pack2/level31", "{\"dots\":[0,1],\"attr\":[0],\"x\":[0],\"y\":[1],\"viaColors2\":[],\"sizex\":3,\"sizey\":3}");
+		o = g.Run("click btnDotAdd; tap 2,2; click btnDotAdd; show; click btnUndo; click btnDotRemove; tap 0; click btnDotRemove; click btnDotEditor; draw 0 2,2; show; click btnPlay; show; click btnPause; " + string.Concat(Enumerable.Repeat("click btnNext; ", 30)) + "click btnPlay; show; back", "EditorScene");
 		Assert.Contains("dot 5 at 2,2", o);
 		Assert.Contains("txtDotEditor=\"dotDrag\\non\"", o);
 		Assert.Contains("[screen] PlayScene", o);
+		Assert.Contains("board: pack2 level 31, 3x3", o);
 		Assert.EndsWith("[screen] EditorScene", o.Trim());
 		Assert.StartsWith("{\"dots\":[8,7,3,2],\"attr\":[0,0,0],\"x\":[0,1,3],\"y\":[1,2,2]", File2(g));
 	}
