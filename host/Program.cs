@@ -13,7 +13,7 @@ public static class Program
 {
 	static readonly Dictionary<string, int> sizes = new Dictionary<string, int> { { "contents", 7 }, { "pages", 2 }, { "sprite", 2 }, { "sprites", 2 } };
 	static readonly string[] hidden = { "manObj", "fingureObj" };
-	static readonly Dictionary<string, string> parents = new Dictionary<string, string> { { "txtTutorial", "tutoObj" } };
+	static readonly Dictionary<string, string> parents = new Dictionary<string, string> { { "txtTutorial", "tutoObj" }, { "btnFree|reward", "rewardFreeHintObj" } };
 	static readonly Dictionary<string, Type> extras = new Dictionary<string, Type> { { "fingureObj", typeof(SpriteRenderer) }, { "absetObj", typeof(tk2dTextMesh) } };
 
 	public static void Main(string[] args)
@@ -248,10 +248,11 @@ public static class Program
 		item.Press();
 	}
 
-	/// <summary>The button of that name on the screen, made on first use; null while hidden.</summary>
+	/// <summary>The button of that name on the screen, made on first use inside the object that holds
+	/// it in the scene; null while hidden.</summary>
 	static tk2dUIItem Find(GameObject root, string name)
 	{
-		GameObject go = Descendants(root).FirstOrDefault(g => g.name == name) ?? Child(name, root.transform);
+		GameObject go = Descendants(root).FirstOrDefault(g => g.name == name) ?? Child(name, parents.ContainsKey(name) ? Descendants(root).First(g => g.name == parents[name]).transform : root.transform);
 		if (!go.activeInHierarchy)
 			return null;
 		tk2dUIItem item = go.GetComponent<tk2dUIItem>() ?? go.AddComponent<tk2dUIItem>();

@@ -7,7 +7,8 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     public Sprite[] constellationSprs;
     public const float DRAG_DIST = 0.6f;
     /// <summary>
-    /// Holds -100 while Time Attack is played, which only GetCurrentPackName handles.
+    /// Holds -100 while Time Attack is played, which has no pack entry and no level screen: leaving
+    /// it goes back to the pack screen.
     /// </summary>
     public static int selectPackageIdx; 
     public System.Collections.Generic.List<PackageWidget> packages;

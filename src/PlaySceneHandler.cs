@@ -86,9 +86,9 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 			iShow = false;
 			Scene.ShowPopup( "PausePopup", null, ( object result ) => {
 				// The popup result is cast to bool, so PausePopup must always close with a bool.
-				if( (bool)result == true && PackageSceneHandler.onDemo == false ){
+				if( (bool)result == true && PackageSceneHandler.onDemo == false && PackageSceneHandler.selectPackageIdx != -100 ){
 					Scene.ChangeTo("LevelScene",null);
-				} else if( (bool)result == true && PackageSceneHandler.onDemo == true ){
+				} else if( (bool)result == true ){
 					Scene.ChangeTo("PackageScene",null);
 				} else {
 					iShow = true;
@@ -153,11 +153,12 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 			if( EditorSceneHandler.editorMode ){
 				Scene.ChangeTo("EditorScene",null);
 			} else {
+				iShow = false;
 				Scene.ShowPopup("PausePopup",null,( object result ) => {
 					if( (bool)result == true ){
 						Director.EndStageEvent(false);
 						iShow = false;
-						if( PackageSceneHandler.onDemo ){
+						if( PackageSceneHandler.onDemo || PackageSceneHandler.selectPackageIdx == -100 ){
 							Scene.ChangeTo("PackageScene");
 						}else {
 							Scene.ChangeTo("LevelScene");
@@ -194,6 +195,7 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
                 Director.EndStageEvent(false);
 				InvalidateCoin();
 				board.LoadLevel(-1);
+				nonUseItem = false;
 				StartCoroutine(CoHintProcess());
 
 				// Fires when the coins left can no longer buy another hint, e.g. 5 coins become 2.

@@ -81,11 +81,9 @@ public class RopeControl : MonoBehaviour {
 			do {
 				// Shrinks by DESC_SPEED units a second until the length reaches zero; speed only
 				// chooses instant versus animated.
-				lastDist -= Time.deltaTime * DESC_SPEED;
-				if (lastDist > 0) {
-					sprite.dimensions = (new Vector2 (lastDist, SHADOW_WIDTH));
-					shadow.dimensions = (new Vector2 (lastDist, SHADOW_WIDTH));
-				}
+				lastDist = Mathf.Max (lastDist - Time.deltaTime * DESC_SPEED, 0);
+				sprite.dimensions = (new Vector2 (lastDist, SHADOW_WIDTH));
+				shadow.dimensions = (new Vector2 (lastDist, SHADOW_WIDTH));
 				yield return null;
 			} while(lastDist > 0);
 		}

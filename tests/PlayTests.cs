@@ -64,7 +64,8 @@ public class PlayTests
 	[Fact]
 	public void HintCostsThreeCoinsAndShowsThePathElseAVideoGivesThree()
 	{
-		string o = new Game(Game.Title("\"mostrun0\":1,\"Wallet.coin\":5")).Run("click btnStart; show; click btnHint; show; wait 3; show; click btnHint; show; click btnRight; wait 1; show");
+		Game g = new Game(Game.Title("\"mostrun0\":1,\"Wallet.coin\":5"));
+		string o = g.Run("click btnStart; show; click btnHint; show; wait 3; show; click btnHint; show; click btnRight; wait 1; show; draw 0 1 2 3; show");
 		Assert.Contains("hint: 0(1) 1(2) 2(3) 3", o);
 		Assert.Contains("[Analytics] LESS3COIN Aires_02", o);
 		Assert.Contains("coins: 2", o);
@@ -73,6 +74,8 @@ public class PlayTests
 		Assert.Contains("txtTitle=\"Free Coin\"", o);
 		Assert.Contains("[Analytics] REWARD playless3coin", o);
 		Assert.Contains("coins: 5", o);
+		Assert.Contains("ClearPopup:\n  txtLevel=\"Aries 2\"\n  perfectObj=off", o);
+		Assert.DoesNotContain("perfect0_2", g.Prefs);
 	}
 
 	[Fact]
@@ -99,10 +102,11 @@ public class PlayTests
 		for (int p = 1; p <= 5; p++)
 			for (int l = 1; l <= 30; l++)
 				g.Level("pack" + p + "/level" + l, Rules);
-		string o = g.Run("click btnPackages; click BtnTimeAttack; show; draw 0 1 2 1 3; click btnOk; show");
+		string o = g.Run("click btnPackages; click BtnTimeAttack; show; draw 0 1 2 1 3; click btnOk; show; click btnPause; click btnLeave; click BtnTimeAttack; back; back");
 		Assert.Contains("txtLevel=\"Time Attack 1\"", o);
 		Assert.Contains("[screen] ClearPopup", o);
 		Assert.Contains("txtLevel=\"Time Attack 2\"", o);
+		Assert.Equal(3, o.Split("[screen] PackageScene").Length - 1);
 		Assert.Contains("\"mostrun0\":30,", g.Prefs);
 	}
 

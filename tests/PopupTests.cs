@@ -10,11 +10,12 @@ public class PopupTests
 	[Fact]
 	public void PauseContinuesOrLeavesAndAdFreeStaysUnpaid()
 	{
-		string o = AtTitle().Run("click btnStart; back; show; click btnContinue; click btnPause; click btnAdfree; click btnRestore; show; back");
+		string o = AtTitle().Run("click btnStart; back; show; click btnContinue; click btnPause; draw 0 1; click btnAdfree; click btnRestore; show; back");
 		Assert.Contains("PausePopup:\n  views=on,on,off", o);
 		Assert.Contains("[screen] PlayScene\n[screen] PausePopup", o);
 		Assert.Contains("[Billing] purchase of adfree: not paid", o);
 		Assert.Contains("[Billing] restore: nothing was bought", o);
+		Assert.DoesNotContain("filled 1/1", o);
 		Assert.EndsWith("[screen] LevelScene", o.Replace("[Alarm] reminder notification registered", "").Trim());
 	}
 
@@ -36,9 +37,10 @@ public class PopupTests
 	public void StoreGivesNineFreeCoinsOnceByVideoAndPurchasesStayUnpaid()
 	{
 		Game g = AtTitle();
-		string o = g.Run("click btnShop; show; click btnFree|reward; show; click btnBuy|adfree; click btnRestore; show");
+		string o = g.Run("click btnShop; show; click btnFree|reward; show; click btnFree|reward; click btnBuy|adfree; click btnRestore; show");
 		Assert.Contains("rewardFreeHintObj=on", o);
 		Assert.Contains("coins: 9\nIntroScene:", o);
+		Assert.DoesNotContain("coins: 18", o);
 		Assert.Contains("floating: \"+9\"\nstar particle", o);
 		Assert.Contains("[Billing] purchase of adfree: not paid", o);
 		Assert.Contains("[Billing] restore: nothing was bought", o);
