@@ -95,10 +95,11 @@ public static class Program
 		return w;
 	}
 
+	/// <summary>A child of parent, or of the object below it that holds it in the scene.</summary>
 	static GameObject Child(string name, Transform parent)
 	{
 		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
+		go.transform.parent = parents.ContainsKey(name) ? Descendants(parent.gameObject).First(g => g.name == parents[name]).transform : parent;
 		return go;
 	}
 
@@ -130,8 +131,6 @@ public static class Program
 			return new Sprite { name = name };
 		GameObject go = Child(name, parent);
 		go.SetActive(!hidden.Contains(name));
-		if (parents.ContainsKey(name))
-			go.transform.parent = Descendants(parent.gameObject).First(g => g.name == parents[name]).transform;
 		if (extras.ContainsKey(name))
 			go.AddComponent(extras[name]);
 		if (t == typeof(GameObject))
@@ -248,11 +247,10 @@ public static class Program
 		item.Press();
 	}
 
-	/// <summary>The button of that name on the screen, made on first use inside the object that holds
-	/// it in the scene; null while hidden.</summary>
+	/// <summary>The button of that name on the screen, made on first use; null while hidden.</summary>
 	static tk2dUIItem Find(GameObject root, string name)
 	{
-		GameObject go = Descendants(root).FirstOrDefault(g => g.name == name) ?? Child(name, parents.ContainsKey(name) ? Descendants(root).First(g => g.name == parents[name]).transform : root.transform);
+		GameObject go = Descendants(root).FirstOrDefault(g => g.name == name) ?? Child(name, root.transform);
 		if (!go.activeInHierarchy)
 			return null;
 		tk2dUIItem item = go.GetComponent<tk2dUIItem>() ?? go.AddComponent<tk2dUIItem>();
