@@ -68,6 +68,12 @@ public class FaderBelows : MonoBehaviour
         {
             below = false;
         }
+        // Update only works while the alpha differs, so a target already reached calls back here.
+        if (nowAlpha == targetT && action != null)
+        {
+            action();
+            action = null;
+        }
     }
 
     /// <summary>

@@ -205,8 +205,8 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 nearPack = z; nearLevel = qu;
                 if (mostrun != 0)
                     InvalidateShadow();
-                // These early returns skip the banner reposition Invoke at the end of the method.
-                return;
+                // These breaks leave the loop, so the banner reposition Invoke at the end still runs.
+                break;
             }
             else if (qu == 30 && lock1 < 30)
             {
@@ -214,7 +214,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 nearLevel = lock1;
                 if (mostrun != 0)
                     InvalidateShadow();
-                return;
+                break;
             }
         }
         if (nearPack == -1)

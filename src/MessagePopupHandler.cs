@@ -37,7 +37,7 @@ public class MessagePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
                 contents[i].SetActive(false);
             }
         }
-        // Hidden by default and shown only for the package lock content.
+        // Hidden by default and shown only for the package lock content, which PACK_LOCK shares.
         btnReward.SetActive(false);
         if (idx == 0)
         {
@@ -46,7 +46,7 @@ public class MessagePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
             txtLeft.text = "No";
             txtRight.text = "Yes";
         }
-        else if (idx == 1)
+        else if (idx == 1 || idx == 7)
         {
             ShowButton(2);
             txtTitle.text = "Lock";

@@ -53,6 +53,7 @@ public class PopupTests
 	[InlineData(2, "Goodjob", "", "", "btnCenter", "CLOSE")]
 	[InlineData(3, "Having Fun", "Not really", "Love it", "btnRight", "POSITIVE")]
 	[InlineData(6, "Time Attack Unlock", "Later", "Watch Ads", "back", "CLOSE")]
+	[InlineData(7, "Lock", "", "Buy", "btnRight", "POSITIVE")]
 	public void MessagePopupShowsItsTypeAndGivesTheResult(int type, string title, string left, string right, string press, string result)
 	{
 		string o = AtTitle().Run("popup " + type + "; show; " + (press == "back" ? press : "click " + press));

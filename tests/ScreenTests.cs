@@ -7,6 +7,7 @@ public class ScreenTests
 	{
 		string o = new Game(Game.Title("\"mostrun0\":30,\"mostrun1\":4")).Run("show; click btnAchievement; click btnLeaderboard; click btnContact; click btnSetting; back; click btnShop; back; click btnPackages; back; click btnStart; show");
 		Assert.Contains("txtRedirect=\"Taurus 5\"", o);
+		Assert.Contains("[Ads] banner placed", o);
 		Assert.Contains("[Social] achievements shown", o);
 		Assert.Contains("[Social] leaderboard shown", o);
 		Assert.Contains("[Share] feedback mail opened", o);
