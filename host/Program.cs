@@ -11,7 +11,7 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly Dictionary<string, int> sizes = new Dictionary<string, int> { { "contents", 7 }, { "pages", 2 }, { "sprite", 2 }, { "sprites", 2 } };
+	static readonly Dictionary<string, int> sizes = new Dictionary<string, int> { { "contents", 8 }, { "pages", 2 }, { "sprite", 2 }, { "sprites", 2 } };
 	static readonly string[] hidden = { "manObj", "fingureObj" };
 	static readonly Dictionary<string, string> parents = new Dictionary<string, string> { { "txtTutorial", "tutoObj" }, { "btnFree|reward", "rewardFreeHintObj" } };
 	static readonly Dictionary<string, Type> extras = new Dictionary<string, Type> { { "fingureObj", typeof(SpriteRenderer) }, { "absetObj", typeof(tk2dTextMesh) } };
