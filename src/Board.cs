@@ -11,7 +11,7 @@ public class Board : MonoBehaviour
 	public static bool onUndo = false;
 	public static bool onHover = false;
 	public static bool editor = false;
-	public static string[] pack1;
+	public static string[] levelFiles;
 	public static event Callback onLoadLevel;
 
 	public Camera cam;
@@ -51,8 +51,8 @@ public class Board : MonoBehaviour
 		if (n == -100)
 		{
 			SetPackName("pack" + Random.Range(1, PackageSceneHandler.packNames.Length + 1));
-			pack1 = PlaySceneHandler.GetFileList(packName);
-			n = Random.Range(1, pack1.Length + 1);
+			levelFiles = PlaySceneHandler.GetFileList(packName);
+			n = Random.Range(1, levelFiles.Length + 1);
 			if (PlaySceneHandler.Instance.levelIdx < 1)
 				PlaySceneHandler.Instance.levelIdx = 1;
 		}
@@ -63,7 +63,7 @@ public class Board : MonoBehaviour
 		if (editor && n != levelIdx)
 			edits.Clear();
 		levelIdx = n;
-		TextAsset ta = Resources.Load(packName + "/" + pack1[n - 1]) as TextAsset;
+		TextAsset ta = Resources.Load(packName + "/" + levelFiles[n - 1]) as TextAsset;
 		if (ta == null)
 			Show(new Level { sizex = 5, sizey = 6, dots = new int[0], x = new int[0], y = new int[0], attr = new int[0], viaColors2 = new ViaColors2[0] });
 		else
@@ -371,7 +371,7 @@ public class Board : MonoBehaviour
 		{
 			Scene.ChangeTo("PackageScene");
 		}
-		else if (levelIdx < pack1.Length)
+		else if (levelIdx < levelFiles.Length)
 		{
 			PlaySceneHandler.Instance.levelIdx = levelIdx + 1;
 			LoadLevel(levelIdx + 1);
@@ -414,7 +414,7 @@ public class Board : MonoBehaviour
 		});
 	}
 
-	public void HideAllows()
+	public void HideArrows()
 	{
 		foreach (Line l in lines)
 		{
@@ -555,7 +555,7 @@ public class Board : MonoBehaviour
 	public void CheckLevels()
 	{
 		int count = 0, ok = 0;
-		foreach (string name in pack1)
+		foreach (string name in levelFiles)
 		{
 			TextAsset ta = Resources.Load(packName + "/" + name) as TextAsset;
 			if (ta == null)

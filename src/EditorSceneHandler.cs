@@ -116,7 +116,7 @@ public class EditorSceneHandler : MonoBehaviour , IGameScene, IHandlerBase
     
     /// <summary>
     /// Forces editor mode, passes the back key on as the Director does in the game, and fills
-    /// Board.pack1 with the names "level1".."level100", which makes 100 the largest level the
+    /// Board.levelFiles with the names "level1".."level100", which makes 100 the largest level the
     /// editor can address.
     /// </summary>
     public void OnEnterScene(object param)
@@ -130,10 +130,10 @@ public class EditorSceneHandler : MonoBehaviour , IGameScene, IHandlerBase
         }
         Board.editor = true;
         board.SetPackName(packName);
-        Board.pack1 = new string[100];
+        Board.levelFiles = new string[100];
         for (int i = 0; i < 100; i++)
         {
-            Board.pack1[i] = "level" + (i + 1);
+            Board.levelFiles[i] = "level" + (i + 1);
         }
 
         board.LoadLevel(targetLevel);

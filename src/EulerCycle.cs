@@ -5,18 +5,18 @@ using UnityEngine;
 
 /// <summary>
 /// Builds a closed walk that uses every undirected edge once, starting from the vertex passed as
-/// depth. Both the recursive and the stack versions run, and only the stack result is kept.
+/// start. Both the recursive and the stack versions run, and only the stack result is kept.
 /// </summary>
 public class EulerCycle
 {
     string result;
     int[] array;
 	// Use this for initialization
-	public EulerCycle (List<List<int>> paths, int depth) {
+	public EulerCycle (List<List<int>> paths, int start) {
         result = string.Empty;
-        List<int> out1 = eulerCycleUndirected( paths, depth);
+        List<int> out1 = eulerCycleUndirected( paths, start);
 
-        List<int> out2 = eulerCycleUndirected2(paths, depth);
+        List<int> out2 = eulerCycleUndirected2(paths, start);
 
         
         for(int i = 0; i < out2.Count; i++)

@@ -165,11 +165,11 @@ public class LevelSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             Scene.ShowPopup("StorePopup", null, null);
         }
     }
-    void OnClickWidget(LevelWidget widget, bool islock)
+    void OnClickWidget(LevelWidget widget, bool isOpen)
     {
         Director.LoadWavFile("click");
-        // The flag passed here is true for open levels, so only open levels start play.
-        if (islock == false)
+        // Only open levels start play.
+        if (isOpen == false)
             return;
 
         Scene.ChangeTo("PlayScene", widget.Level);

@@ -12,7 +12,7 @@ public class LevelWidget : MonoBehaviour
 
     public SpriteRenderer cons;
     public SpriteRenderer backBoardSpr;
-    bool isLock;
+    bool isOpen;
     public int Level;
     // Use this for initialization
     void Start()
@@ -28,7 +28,7 @@ public class LevelWidget : MonoBehaviour
 
     }
 
-    public void Init (int level, bool value)
+    public void Init (int level, bool open)
     {
         // level is one-based while the levels array is zero-based.
         if (DataContainer<Data.Root>.Data.packs[PackageSceneHandler.selectPackageIdx].levels[level - 1].record.perfect)
@@ -40,7 +40,7 @@ public class LevelWidget : MonoBehaviour
             imgStarObj.SetActive(false);
         }
         this.Level = level;
-        this.isLock = value;
+        this.isOpen = open;
         // With 30 levels per pack this branch is never reached from the level grid.
         if (level >= 41)
         {
@@ -74,9 +74,8 @@ public class LevelWidget : MonoBehaviour
         else {
             coinObj.SetActive(false);
         }
-        // Despite its name, isLock is true for an open level; closed slots get the mask and the
-        // constellation icon.
-        if (this.isLock == false)
+        // Closed slots get the mask and the constellation icon.
+        if (this.isOpen == false)
         {
             maskLevelSlotObj.SetActive(true);
         }
@@ -84,7 +83,7 @@ public class LevelWidget : MonoBehaviour
         { 
             maskLevelSlotObj.SetActive(false);
         }
-        if (isLock)
+        if (isOpen)
         {
             cons.gameObject.SetActive(false);
             txtLevel.text = level.ToString();
@@ -105,6 +104,6 @@ public class LevelWidget : MonoBehaviour
     void OnClick(tk2dUIItem item)
     {
         // Throws if nothing has subscribed to the static event.
-        onClickWidget(this, isLock);
+        onClickWidget(this, isOpen);
     }
 }

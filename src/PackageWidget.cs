@@ -50,14 +50,14 @@ public class PackageWidget : MonoBehaviour
             sprCurtain.transform.localScale = Vector3.zero;
     }
 
-    public void Init(int idx, string packName, string process, bool clear, bool _islock)
+    public void Init(int idx, string packName, string progress, bool clear, bool _islock)
     {
         this.constellationSpr.sprite = PackageSceneHandler.Instance.constellationSprs[idx];
         if (packName.Contains ("Aires")) {
             packName = packName.Replace ("Aires", "Aries");
         }
         this.txtTitle.text = packName;
-        this.txtInfo.text = process;
+        this.txtInfo.text = progress;
 
         // Every call in the pack screen passes false, so the medal stays hidden.
         this.sprMedal.enabled = clear;

@@ -317,7 +317,7 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 		uiTopTr.gameObject.SetActive (false);
 		uiBottomTr.gameObject.SetActive (false);
 		fromBoardScale = 1;
-		board.HideAllows ();
+		board.HideArrows ();
 		toBoardScale = 0.7f;
 		Director.LoadWavFile ("clear_popup");
 		Scene.ShowPopup ("ClearPopup", newClear, (object result) => {
@@ -356,22 +356,22 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 		Board.editor = false;
 		if( EditorSceneHandler.demoPlay ){
 			board.SetPackName(EditorSceneHandler.Instance.packName);
-			Board.pack1 = new string[100];
+			Board.levelFiles = new string[100];
 			for(int i=0;i<100;i++)
-				Board.pack1[i] = "level" + (i+1);
+				Board.levelFiles[i] = "level" + (i+1);
 			levelIdx = EditorSceneHandler.Instance.targetLevel;
 		} else 	if( Board.editor == false ){
 			// Outside demo play, param must be a boxed int level number.
 			int p = (int)param;
 			board.SetPackName("pack" + (PackageSceneHandler.selectPackageIdx+1));
-            Board.pack1 = GetFileList(board.packName);
+            Board.levelFiles = GetFileList(board.packName);
             // A level past the end of the file list falls back to level 1.
-            if (p-1 >= Board.pack1.Length)
+            if (p-1 >= Board.levelFiles.Length)
                 p = 1;
 			levelIdx = p; 
 		} else {
 			board.SetPackName("pack2");
-			Board.pack1 = new string[]{"level1"};
+			Board.levelFiles = new string[]{"level1"};
 		}
 
 		board.LoadLevel( levelIdx );
