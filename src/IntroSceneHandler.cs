@@ -150,11 +150,11 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         float t = (float)(c - 7) / 6f;
         t = Mathf.Min(t, 1);
         t = Mathf.Max(0, t);
-        float yl = Mathf.Lerp(-1.2f, -2.2f, t);
-        float yr = Mathf.Lerp(1.3f, 2.3f, t);
+        float leftX = Mathf.Lerp(-1.2f, -2.2f, t);
+        float rightX = Mathf.Lerp(1.3f, 2.3f, t);
         Vector3 base0 = new Vector3(2.36f, 0.03f, -1f);
-        leftClose.localPosition = new Vector3(yl, base0.y, base0.z);
-        rightClose.localPosition = new Vector3(yr, base0.y, base0.z);
+        leftClose.localPosition = new Vector3(leftX, base0.y, base0.z);
+        rightClose.localPosition = new Vector3(rightX, base0.y, base0.z);
     }
 
     // Use this for initialization
@@ -198,20 +198,20 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         // the next is not, the next pack becomes the target.
         for (int z = 0; z < PackageSceneHandler.packNames.Length - 1; z++)
         {
-            int qu = PlayerPrefs.GetInt("mostrun" + z);
-            int lock1 = PlayerPrefs.GetInt("mostrun" + (z + 1));
-            if (qu < 30 && lock1 < 30)
+            int clearCount = PlayerPrefs.GetInt("mostrun" + z);
+            int nextClearCount = PlayerPrefs.GetInt("mostrun" + (z + 1));
+            if (clearCount < 30 && nextClearCount < 30)
             {
-                nearPack = z; nearLevel = qu;
+                nearPack = z; nearLevel = clearCount;
                 if (mostrun != 0)
                     InvalidateShadow();
                 // These breaks leave the loop, so the banner reposition Invoke at the end still runs.
                 break;
             }
-            else if (qu == 30 && lock1 < 30)
+            else if (clearCount == 30 && nextClearCount < 30)
             {
                 nearPack = z + 1;
-                nearLevel = lock1;
+                nearLevel = nextClearCount;
                 if (mostrun != 0)
                     InvalidateShadow();
                 break;

@@ -246,10 +246,10 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             {
                 beforePlayCount = PlayerPrefs.GetInt("mostrun" + (i - 1).ToString());
             }
-            bool idapgem = PriveLio.Wallet.GetItemCount(packNames[i].ToLower()) > 0;
+            bool bought = PriveLio.Wallet.GetItemCount(packNames[i].ToLower()) > 0;
             // A pack opens when it is the first one, the one before it is fully cleared (30
             // levels), or it was bought.
-            if (beforePlayCount == -1 || beforePlayCount == 30 || idapgem)
+            if (beforePlayCount == -1 || beforePlayCount == 30 || bought)
             {
                 // currentPlayPack ends up as the last open index but is not read afterward.
                 packages[i].Init(i, packNames[i] + " Pack", "( " + playLevel + " / " + LevelSceneHandler.LEVEL_COUNT + " )",false, false);

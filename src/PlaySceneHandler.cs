@@ -175,9 +175,9 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 			bool result = PriveLio.Context.AdManager.IsPossibleToShowVideo ();
 			if (result) {
 				requestReward = true;
-				PriveLio.Context.AdManager.ShowVideo ("rewardad", (bool obj) => {
+				PriveLio.Context.AdManager.ShowVideo ("rewardad", (bool success) => {
 					requestReward = false;
-					if (obj) {
+					if (success) {
 						DWATTHelper.logEvent("REWARD",new object[]{"hintstartpoint"});
 						board.hints[0].SetFlag();
 					}

@@ -33,11 +33,11 @@ public class RopeControl : MonoBehaviour {
 		
 		
 		// 57.32484 is close to 180/PI and turns radians into degrees.
-		float dd = Mathf.Atan2 (length.y, length.x) * 57.32484f;
-		float dd2 = Mathf.Atan2 (lengthS.y, lengthS.x) * 57.32484f;
+		float angle = Mathf.Atan2 (length.y, length.x) * 57.32484f;
+		float shadowAngle = Mathf.Atan2 (lengthS.y, lengthS.x) * 57.32484f;
 		
 		
-		sprite.transform.localEulerAngles = new Vector3 (0, 0, dd + 180);
+		sprite.transform.localEulerAngles = new Vector3 (0, 0, angle + 180);
 		
 		// Length in world units times CAM_SIZE gives sprite width, e.g. 0.5 units gives 40.
 		float size = Mathf.Sqrt (length.x * length.x + length.y * length.y) / ACTUAL_LINE_WIDTH;
@@ -54,7 +54,7 @@ public class RopeControl : MonoBehaviour {
 		// its local rotation reset.
 		shadow.transform.parent = sprite.transform.parent.transform;
 		shadow.transform.position = sprite.transform.position - new Vector3 (0, 0.1f, 1);
-		shadow.transform.localEulerAngles = new Vector3 (0, 0, dd2 + 180);
+		shadow.transform.localEulerAngles = new Vector3 (0, 0, shadowAngle + 180);
 		shadow.transform.parent = sprite.transform;
 		shadow.transform.localEulerAngles = Vector3.zero;
 		Vector3 p = shadow.transform.position;

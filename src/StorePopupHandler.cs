@@ -88,18 +88,18 @@ public class StorePopupHandler: MonoBehaviour , IPopupWnd
 		// Button names use "name|key"; the part after '|' is "reward" or a shop item id.
 		if( name.Contains("|") ){
 			var split = name.Split('|');
-			var argv = split[1];
+			var key = split[1];
 
 
-            if (argv == "reward")
+            if (key == "reward")
             {
                 bool result = PriveLio.Context.AdManager.IsPossibleToShowVideo();
                 if (result)
                 {
 
-                    PriveLio.Context.AdManager.ShowVideo("rewardad", (bool obj) =>
+                    PriveLio.Context.AdManager.ShowVideo("rewardad", (bool success) =>
                     {
-                        if (obj)
+                        if (success)
                         {
                             DWATTHelper.logEvent("REWARD", new object[] { "storefree9coin" });
                             fly = true;
@@ -135,7 +135,7 @@ public class StorePopupHandler: MonoBehaviour , IPopupWnd
             }
             else
             {
-                this.OnClickShopItem(argv);
+                this.OnClickShopItem(key);
             }
 		}
 	}
