@@ -74,8 +74,7 @@ public class Director : MonoBehaviour
 		get
 		{
 			// Unset preference defaults to drag input; only a stored TAP value gives true.
-			bool ret = PlayerPrefs.GetInt("tap", (int)TTAP.DRAG) == (int)TTAP.TAP ? true : false;
-			return ret;
+			return PlayerPrefs.GetInt("tap", (int)TTAP.DRAG) == (int)TTAP.TAP;
 		}
 		
 		set
@@ -91,8 +90,7 @@ public class Director : MonoBehaviour
 		get
 		{
 			// Notifications, music and sound default to on when nothing is stored.
-			bool ret = PlayerPrefs.GetInt("noti", (int)TNOTI.ON) == (int)TNOTI.ON ? true : false;
-			return ret;
+			return PlayerPrefs.GetInt("noti", (int)TNOTI.ON) == (int)TNOTI.ON;
 		}
 		
 		set
@@ -107,8 +105,7 @@ public class Director : MonoBehaviour
 	{
 		get
 		{
-			bool ret = PlayerPrefs.GetInt("bgm", (int)TBGM.ON) == (int)TBGM.ON ? true : false;
-			return ret;
+			return PlayerPrefs.GetInt("bgm", (int)TBGM.ON) == (int)TBGM.ON;
 		}
 		
 		set
@@ -123,8 +120,7 @@ public class Director : MonoBehaviour
 	{
 		get
 		{
-			bool ret = PlayerPrefs.GetInt("sfx", (int)TEFFECT.ON) == (int)TEFFECT.ON ? true : false; 
-			return ret;
+			return PlayerPrefs.GetInt("sfx", (int)TEFFECT.ON) == (int)TEFFECT.ON;
 		}
 		
 		set
@@ -227,8 +223,7 @@ public class Director : MonoBehaviour
 		{
 			Context.AdManager.Run();
 			
-			var unityId = string.Empty;
-			unityId = "ca-app-pub-0000000000000000/0000000000";
+			var unityId = "ca-app-pub-0000000000000000/0000000000";
 			ResumeAdManager.Initialize (gameObject, unityId);
 		}
 		else
@@ -381,10 +376,9 @@ public class Director : MonoBehaviour
 	public static void StartStageEvent(int packIdx, string packName, int levelIdx)
 	{	
 		// for datawarehouse
-		string title = string.Empty;
 		// Title is the 1-based pack number, pack name and level, each number padded to two digits:
 		// pack index 0 "forest" level 3 gives "01_forest_03".
-		title = string.Format ("{0:D2}_{1}_{2:D2}", packIdx + 1 , packName, levelIdx);
+		string title = string.Format ("{0:D2}_{1}_{2:D2}", packIdx + 1 , packName, levelIdx);
 
 		// A start while another stage is still open first closes the open one as a failure;
 		// startCall is forced to 1 so EndStageEvent reports it.

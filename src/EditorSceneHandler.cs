@@ -86,7 +86,6 @@ public class EditorSceneHandler : MonoBehaviour , IGameScene, IHandlerBase
     void Update()
     {        
         if (Board.onUndo) return;
-        bool handled = false;
         for (int i = 0; i < Input.touchCount; i++)
         {
             if (Input.GetTouch(i).phase == TouchPhase.Began)
@@ -95,20 +94,17 @@ public class EditorSceneHandler : MonoBehaviour , IGameScene, IHandlerBase
                 {
                     touchPositionIdx = i;
                     board.OnDownButton(Input.GetTouch(i).position);
-                    handled = true;
                     break;
                 }
             }
             else if (Input.GetTouch(i).phase == TouchPhase.Moved && i == touchPositionIdx)
             {
                 board.OnHoldButton(Input.GetTouch(i).position);
-                handled = true;
                 break;
             }
             else if (Input.GetTouch(i).phase == TouchPhase.Ended && i == touchPositionIdx)
             {
                 board.OnUpButton(Input.GetTouch(i).position);
-                handled = true;
                 break;
             }
         }
@@ -297,8 +293,7 @@ public class EditorSceneHandler : MonoBehaviour , IGameScene, IHandlerBase
         }
         else if (name == "btnScoring")
         {
-            string score = board.GetScoring();
-            Debug.LogError(score);
+            Debug.LogError(board.GetScoring());
         }
     }
     public static bool dotRemove = false;

@@ -147,7 +147,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         rightClose.gameObject.SetActive(true);
 
         // "Aires 3"
-        float t = (float)(c - 7) / 6f;
+        float t = (c - 7) / 6f;
         t = Mathf.Min(t, 1);
         t = Mathf.Max(0, t);
         float leftX = Mathf.Lerp(-1.2f, -2.2f, t);
@@ -307,9 +307,8 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
         if (name == "abTest")
         {            
-            string A = Director.dataPostfix;
             // An empty postfix counts as A, so the first press switches to B.
-            if (A == "A" || A == string.Empty)
+            if (Director.dataPostfix == "A" || Director.dataPostfix == string.Empty)
             {
                 Director.dataPostfix = "B";
             }

@@ -46,7 +46,7 @@ public class LevelSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     {
         // selectPackageIdx must already be a real pack index; the Time Attack value -100 would
         // fail the array lookup.
-        int packIdx = (int)PackageSceneHandler.selectPackageIdx;
+        int packIdx = PackageSceneHandler.selectPackageIdx;
         txtPackName.text = PackageSceneHandler._packNames[packIdx];
         
         // The pack list spells the sign "Aires"; only the displayed text is corrected.
@@ -74,8 +74,8 @@ public class LevelSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 {
                     GameObject instObj = Instantiate(resLevelObj) as GameObject;
                     instObj.transform.parent = zoneTr;
-                    float floatX = (float)toggleX - 2.5f;
-                    float floatY = (float)toggleY - 3;
+                    float floatX = toggleX - 2.5f;
+                    float floatY = toggleY - 3;
                     // Example: toggleX 0, toggleY 5 gives x = 1 + (-2.5 * 2.1) = -4.25 and y = 2.3
                     // + 2 * 2.6 = 7.5.
                     instObj.transform.localPosition = new Vector3(1 + floatX * 2.1f, 2.3f + floatY * 2.6f, -1f);

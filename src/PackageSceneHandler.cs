@@ -43,7 +43,7 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         {
             if (_packNames == null)
             {
-                TextAsset file = (TextAsset)Resources.Load("packlist") as TextAsset;
+                TextAsset file = Resources.Load("packlist") as TextAsset;
                 // Split on '\n' only, so a file saved with CRLF leaves '\r' on each name, and a
                 // trailing newline adds an empty entry.
                 _packNames = file.text.Split('\n');
@@ -140,11 +140,9 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             // it right away.
             Scene.ShowPopup("MessagePopup", popupParam, (object res) =>
             {
-                PopupParam ap = popupParam;
-                if (ap.clickInfo == CLICK_INFO.POSITIVE)
+                if (popupParam.clickInfo == CLICK_INFO.POSITIVE)
                 {
-                    bool isAdAvaliable = PriveLio.Context.AdManager.IsPossibleToShowVideo();
-                    if (isAdAvaliable)
+                    if (PriveLio.Context.AdManager.IsPossibleToShowVideo())
                     {
                         PriveLio.Context.AdManager.ShowVideo("rewardad", (bool resultAd) =>
                         {//광고 시청 여부 체크
@@ -170,18 +168,16 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             // without unlocking the pack.
             Scene.ShowPopup("MessagePopup", popupParam, (object res) =>
             {
-                PopupParam ap = popupParam;
-                if (ap.clickInfo == CLICK_INFO.POSITIVE)
+                if (popupParam.clickInfo == CLICK_INFO.POSITIVE)
                 {
                     // Shop item ids are the lowercased pack names, the same key that
                     // InvalidatePacks checks in the wallet.
                     string packName = GetCurrentPackName.ToLower();
                     OnClickShopItem(packName);
                 }
-                else if (ap.clickInfo == CLICK_INFO.NEGATIVE)
+                else if (popupParam.clickInfo == CLICK_INFO.NEGATIVE)
                 {
-                    bool isAdAvaliable = PriveLio.Context.AdManager.IsPossibleToShowVideo();
-                    if (isAdAvaliable)
+                    if (PriveLio.Context.AdManager.IsPossibleToShowVideo())
                     {
                         PriveLio.Context.AdManager.ShowVideo("rewardad", (bool resultAd) =>
                         {//광고 시청 여부 체크
@@ -235,11 +231,9 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     {
 
         timeAttackWidget.Init(!Director.IsOpenTimeAttack());
-        int currentPlayPack = 0;
         for (int i = 0; i < packages.Count; i++)
         {
             int playLevel = PlayerPrefs.GetInt("mostrun" + i.ToString());
-            bool playcheck = false;
             // -1 marks the first pack, which is always open.
             int beforePlayCount = -1;
             if (i > 0)
@@ -251,9 +245,7 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             // levels), or it was bought.
             if (beforePlayCount == -1 || beforePlayCount == 30 || bought)
             {
-                // currentPlayPack ends up as the last open index but is not read afterward.
                 packages[i].Init(i, packNames[i] + " Pack", "( " + playLevel + " / " + LevelSceneHandler.LEVEL_COUNT + " )",false, false);
-                currentPlayPack = i;
 
                 if (DataContainer<Data.Root>.Data.packs[i].AllPerfectClear())
                 {

@@ -172,8 +172,7 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 		} else if( itemName == "btnShop" ){
 			Scene.ShowPopup("StorePopup");
 		} else if( itemName == "btnStartPoint" && !onTutorial && !onActiveHint && !requestReward ){
-			bool result = PriveLio.Context.AdManager.IsPossibleToShowVideo ();
-			if (result) {
+			if (PriveLio.Context.AdManager.IsPossibleToShowVideo ()) {
 				requestReward = true;
 				PriveLio.Context.AdManager.ShowVideo ("rewardad", (bool success) => {
 					requestReward = false;
@@ -205,11 +204,9 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 
 			} else {
 
-				bool result = PriveLio.Context.AdManager.IsPossibleToShowVideo();
-
 				PopupParam param = new PopupParam( POPUP_TYPE.REWARD );
 				// If no video is ready, the player goes straight to the store.
-				if( result ){
+				if( PriveLio.Context.AdManager.IsPossibleToShowVideo() ){
 
 				Scene.ShowPopup("MessagePopup",param,( object res ) => {
 					PopupParam resultParam = (PopupParam)res;
@@ -380,16 +377,14 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 		
 		tutoObj.SetActive(false);
 
-		bool dModeEditor = EditorSceneHandler.editorMode;
-		int selectPackageIdxTemp = PackageSceneHandler.selectPackageIdx; 
 		// Pack index 1 gets its tutorial only when Director.ASET is false; packs 0, 2 and 4 get
 		// theirs on level 1 outside editor mode.
-		if( !Director.ASET && levelIdx == 1 && selectPackageIdxTemp == 1 ){
+		if( !Director.ASET && levelIdx == 1 && PackageSceneHandler.selectPackageIdx == 1 ){
 			StartCoroutine( CoTutorial(PackageSceneHandler.selectPackageIdx,levelIdx) );
 		} else {
 
 
-		if( levelIdx == 1 && (selectPackageIdxTemp == 0 || selectPackageIdxTemp == 2 || selectPackageIdxTemp == 4 ) && !dModeEditor )
+		if( levelIdx == 1 && (PackageSceneHandler.selectPackageIdx == 0 || PackageSceneHandler.selectPackageIdx == 2 || PackageSceneHandler.selectPackageIdx == 4 ) && !EditorSceneHandler.editorMode )
 			StartCoroutine( CoTutorial(PackageSceneHandler.selectPackageIdx,levelIdx) );
 		else
 			tutoObj.SetActive(false);
@@ -439,7 +434,6 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 			} 
 		}
 		tutoObj.SetActive(true);
-		bool showHint = true;
 
 
 		bool onHintRun = true;
@@ -532,25 +526,21 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 		if (Board.onUndo)
 			return;
 
-		bool used = false;
 		for(int i=0;i<Input.touchCount;i++){
 			//down
 			if( Input.GetTouch(i).phase == TouchPhase.Began && board.selectDot == null ){
 				touchPositionIdx = i;
 				board.OnDownButton(Input.GetTouch(i).position);
-				used = true;
 				break;
 			}
 			//hold
 			if( Input.GetTouch(i).phase == TouchPhase.Moved && i == touchPositionIdx ){
 				board.OnHoldButton(Input.GetTouch(i).position);
-				used = true;
 				break;
 			}
 			//up
 			if( Input.GetTouch(i).phase == TouchPhase.Ended  && i == touchPositionIdx  ){
 				board.OnUpButton(Input.GetTouch(i).position);
-				used = true;
 				break;
 			}
 		}

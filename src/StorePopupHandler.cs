@@ -87,14 +87,12 @@ public class StorePopupHandler: MonoBehaviour , IPopupWnd
 
 		// Button names use "name|key"; the part after '|' is "reward" or a shop item id.
 		if( name.Contains("|") ){
-			var split = name.Split('|');
-			var key = split[1];
+			var key = name.Split('|')[1];
 
 
             if (key == "reward")
             {
-                bool result = PriveLio.Context.AdManager.IsPossibleToShowVideo();
-                if (result)
+                if (PriveLio.Context.AdManager.IsPossibleToShowVideo())
                 {
 
                     PriveLio.Context.AdManager.ShowVideo("rewardad", (bool success) =>
