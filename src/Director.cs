@@ -295,7 +295,7 @@ public class Director : MonoBehaviour
 	public static bool IsOpenTimeAttack()
 	{
 		// Time attack opens once pack 0 reaches 30, or once SetTimeAttackOpen has stored the flag.
-		if (PlayerPrefs.GetInt("mostrun0") >= 30 || PlayerPrefs.GetInt("opentimeattack") > 0)
+		if (PlayerPrefs.GetInt("mostrun0") >= LevelSceneHandler.LEVEL_COUNT || PlayerPrefs.GetInt("opentimeattack") > 0)
 		{
 			return true;
 		}
@@ -340,9 +340,9 @@ public class Director : MonoBehaviour
 		{
 			int tmp = PlayerPrefs.GetInt("mostrun" + (i));
 
-			if (tmp > 30)
+			if (tmp > LevelSceneHandler.LEVEL_COUNT)
 			{
-				PlayerPrefs.SetInt("mostrun" + (i), 30);
+				PlayerPrefs.SetInt("mostrun" + (i), LevelSceneHandler.LEVEL_COUNT);
 				PlayerPrefs.Save();
 			}
 		}

@@ -66,10 +66,10 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             Pack pack = new Pack();
             pack.packIdx = i;
             pack.name = fileName;
-            pack.levels = new Level[30];
+            pack.levels = new Level[LevelSceneHandler.LEVEL_COUNT];
             Debug.LogError(fileName + "..porintg j : " + i);
 
-            for (int j = 0; j < 30; j++)
+            for (int j = 0; j < LevelSceneHandler.LEVEL_COUNT; j++)
             {
                 // Resource folders are numbered from 1, while pack indices start at 0.
                 TextAsset ta = Resources.Load("pack" + (i + 1) + "/level" + (j + 1)) as TextAsset;
@@ -200,7 +200,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         {
             int clearCount = PlayerPrefs.GetInt("mostrun" + z);
             int nextClearCount = PlayerPrefs.GetInt("mostrun" + (z + 1));
-            if (clearCount < 30 && nextClearCount < 30)
+            if (clearCount < LevelSceneHandler.LEVEL_COUNT && nextClearCount < LevelSceneHandler.LEVEL_COUNT)
             {
                 nearPack = z; nearLevel = clearCount;
                 if (mostrun != 0)
@@ -208,7 +208,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 // These breaks leave the loop, so the banner reposition Invoke at the end still runs.
                 break;
             }
-            else if (clearCount == 30 && nextClearCount < 30)
+            else if (clearCount == LevelSceneHandler.LEVEL_COUNT && nextClearCount < LevelSceneHandler.LEVEL_COUNT)
             {
                 nearPack = z + 1;
                 nearLevel = nextClearCount;
@@ -223,7 +223,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             // If every pack is full, the last pack is used, and the result is capped at level
             // index 29.
             nearLevel = PlayerPrefs.GetInt("mostrun" + nearPack);
-            if (nearLevel >= 30) nearLevel = 29;
+            if (nearLevel >= LevelSceneHandler.LEVEL_COUNT) nearLevel = LevelSceneHandler.LEVEL_COUNT - 1;
             if (mostrun != 0)
                 InvalidateShadow();
         }

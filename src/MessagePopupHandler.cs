@@ -39,14 +39,14 @@ public class MessagePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         }
         // Hidden by default and shown only for the package lock content, which PACK_LOCK shares.
         btnReward.SetActive(false);
-        if (idx == 0)
+        if (idx == (int)POPUP_TYPE.REWARD)
         {
             ShowButton(2);
             txtTitle.text = "Free Coin";
             txtLeft.text = "No";
             txtRight.text = "Yes";
         }
-        else if (idx == 1 || idx == 7)
+        else if (idx == (int)POPUP_TYPE.PACKAGE_LOCK || idx == (int)POPUP_TYPE.PACK_LOCK)
         {
             ShowButton(2);
             txtTitle.text = "Lock";
@@ -56,7 +56,7 @@ public class MessagePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
             // Needs PackageSceneHandler.Instance and a valid packIdx in the param.
             constellationSprite.sprite = PackageSceneHandler.Instance.constellationSprs[popupParam.packIdx];
         }
-        else if (idx == 2)
+        else if (idx == (int)POPUP_TYPE.PACK_CLEAR)
         {
             // The pack name is lowercased to form the achievement key, so names in packlist must
             // match the achievement ids.
@@ -71,28 +71,28 @@ public class MessagePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
             txtLeft.text = string.Empty;
             txtRight.text = string.Empty;
         }
-        else if(idx == 3)
+        else if(idx == (int)POPUP_TYPE.RATE_US)
         {
             ShowButton(2);
             txtTitle.text = "Having Fun";
             txtLeft.text = "Not really";
             txtRight.text = "Love it";
         }
-        else if (idx == 4)
+        else if (idx == (int)POPUP_TYPE.FOR_ONLY_YOU)
         {
             ShowButton(2);
             txtTitle.text = "Rate us";
             txtLeft.text = "No Thanks";
             txtRight.text = "Sure";
         }
-        else if (idx == 5)
+        else if (idx == (int)POPUP_TYPE.LOOKS_FAMILIAR)
         {
             ShowButton(2);
             txtTitle.text = "Send us your feedback";
             txtLeft.text = "No Thanks";
             txtRight.text = "Send";
         }
-        else if (idx == 6)
+        else if (idx == (int)POPUP_TYPE.TIME_ATTACK_LOCK)
         {
             ShowButton(2);
             txtTitle.text = "Time Attack Unlock";

@@ -89,9 +89,9 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         //secret code - 완료
         if(Input.GetKeyUp("z"))
         {
-            PlayerPrefs.SetInt("mostrun0", 30);
-            PlayerPrefs.SetInt("mostrun1", 30);
-            PlayerPrefs.SetInt("mostrun2", 30);
+            PlayerPrefs.SetInt("mostrun0", LevelSceneHandler.LEVEL_COUNT);
+            PlayerPrefs.SetInt("mostrun1", LevelSceneHandler.LEVEL_COUNT);
+            PlayerPrefs.SetInt("mostrun2", LevelSceneHandler.LEVEL_COUNT);
             PlayerPrefs.Save();
         }
     }
@@ -243,7 +243,7 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             bool bought = PriveLio.Wallet.GetItemCount(packNames[i].ToLower()) > 0;
             // A pack opens when it is the first one, the one before it is fully cleared (30
             // levels), or it was bought.
-            if (beforePlayCount == -1 || beforePlayCount == 30 || bought)
+            if (beforePlayCount == -1 || beforePlayCount == LevelSceneHandler.LEVEL_COUNT || bought)
             {
                 packages[i].Init(i, packNames[i] + " Pack", "( " + playLevel + " / " + LevelSceneHandler.LEVEL_COUNT + " )",false, false);
 

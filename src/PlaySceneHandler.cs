@@ -331,8 +331,8 @@ public class PlaySceneHandler: MonoBehaviour, IGameScene
 	{
 		TextAsset res = Resources.Load(path+"/filelist" ) as TextAsset;
 		if (res == null) {
-			string[] names = new string[30];
-			for (int i = 1; i < 31; i++) {
+			string[] names = new string[LevelSceneHandler.LEVEL_COUNT];
+			for (int i = 1; i <= LevelSceneHandler.LEVEL_COUNT; i++) {
 				names[i-1] = "level" + i;
 			}
 			return names;
